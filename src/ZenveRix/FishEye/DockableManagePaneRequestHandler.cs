@@ -8,6 +8,7 @@ using Autodesk.Revit.DB;
 using ObvaTix.Revit.FishEye;
 using Alviria.Revit.FishEye;
 using Alviria.Revit.SphericalShotsAPI;
+using SnapshotLib.Scene;
 
 namespace ZenveRix.FishEye
 {
@@ -45,7 +46,7 @@ namespace ZenveRix.FishEye
         }
 
         /// <summary>
-        /// MakeShots does nothing while this is null, and nothing shown assigns it.
+        /// MakeShots does nothing while this is null; MakeScene builds it.
         /// </summary>
         unsafe SnapshotLib.Scene.Scene3D* scene_ = null;
 
@@ -618,6 +619,151 @@ namespace ZenveRix.FishEye
                 thread.Start(new object[] { sps, shotCreator });
             }
             System.GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Builds the scene from the active view's elements that are not shot points, once the
+        /// view passes the free version check, then asks for RenderScene.
+        /// </summary>
+        unsafe private void MakeScene(UIApplication uiapp)
+        {
+            Document document = uiapp.ActiveUIDocument.Document;
+            Autodesk.Revit.DB.View view = document.ActiveView;
+
+            m_Parent.BlockButtons(true);
+            m_Parent.SetStatusLabel(string.Format("{0}: {1}", StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_PREFIX, StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_SCENE_CREATION));
+            SunPath.Logger.Instance.Print(string.Format("{0}: {1}", StringConstants.MESSAGE_ACTIVE_PROJECT, document.Title));
+            SunPath.Logger.Instance.Print(string.Format("{0}: {1}", StringConstants.MESSAGE_ACTIVE_PROJECT_VIEW, view.Title));
+            SunPath.Logger.Instance.Print(StringConstants.MESSAGE_SCENE_CREATION);
+
+            if (FreeVersionValidator.FreeVersionValidation(view, false) == false)
+            {
+                m_Parent.SetStatusLabel(string.Format("{0}: {1}", StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_PREFIX, StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_SCENE_CREATION_CANCELLED));
+                m_Parent.BlockButtons(false);
+                return;
+            }
+
+            var shotpointIds = new HashSet<ElementId>();
+            foreach (var sp in ShotpointsManager.Instance.GetViewShotpoints(document, view.Id))
+            {
+                shotpointIds.Add(sp.Id);
+            }
+
+            if (scene_ != null)
+            {
+                Scene3D.Release(scene_);
+            }
+            scene_ = Scene3D.Create();
+
+            Options options = new Options();
+            using (FilteredElementCollector collector = new FilteredElementCollector(document, view.Id))
+            {
+                foreach (Element element in collector.WhereElementIsNotElementType().ToElements())
+                {
+                    if (shotpointIds.Contains(element.Id) == false)
+                    {
+                        AddToScene(element.get_Geometry(options));
+                    }
+                }
+            }
+
+            SunPath.Logger.Instance.Print(StringConstants.MESSAGE_SCENE_CREATION_COMPLETE);
+            m_Parent.MakeRequest(RequestId.RenderScene);
+        }
+
+        /// <summary>
+        /// Solid faces are triangulated; meshes are taken as they are; instances are opened.
+        /// </summary>
+        unsafe private void AddToScene(GeometryElement geometry)
+        {
+            if (geometry == null)
+            {
+                return;
+            }
+            foreach (GeometryObject geometryObject in geometry)
+            {
+                if (geometryObject is Solid solid)
+                {
+                    foreach (Face face in solid.Faces)
+                    {
+                        AddToScene(face.Triangulate());
+                    }
+                }
+                else if (geometryObject is Mesh mesh)
+                {
+                    AddToScene(mesh);
+                }
+                else if (geometryObject is GeometryInstance instance)
+                {
+                    AddToScene(instance.GetInstanceGeometry());
+                }
+            }
+        }
+
+        unsafe private void AddToScene(Mesh mesh)
+        {
+            for (int i = 0; i < mesh.NumTriangles; i++)
+            {
+                MeshTriangle triangle = mesh.get_Triangle(i);
+                XYZ a = triangle.get_Vertex(0);
+                XYZ b = triangle.get_Vertex(1);
+                XYZ c = triangle.get_Vertex(2);
+                scene_->AddTriangle(a.X, a.Y, a.Z, b.X, b.Y, b.Z, c.X, c.Y, c.Z);
+            }
+        }
+
+        /// <summary>
+        /// The render thread: argv holds the shot points and the shot creator. The pane is reached
+        /// through its ...FromOutside methods only.
+        /// </summary>
+        unsafe private void MakeShots(object argv)
+        {
+            var arguments = (object[])argv;
+            var sps = (LinkedList<Alviria.Revit.SphericalShotsAPI.Shotpoint>)arguments[0];
+            var shotCreator = (Alviria.Revit.FishEye.ShotCreator)arguments[1];
+            try
+            {
+                int i = 0;
+                foreach (var sp in sps)
+                {
+                    i++;
+                    string status = string.Format("{0}: {1} {2} {3} {4}",
+                        StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_PREFIX,
+                        StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_SHOT_CREATION_SHOT, i,
+                        StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_SHOT_CREATION_OF, sps.Count);
+                    m_Parent.SetStatusLabelFromOutside(string.Format("{0} {1}", status, StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_SHOT_CREATION_PROCESSING));
+                    SunPath.Logger.Instance.Print(StringConstants.MESSAGE_SHOT_CREATION);
+
+                    var options = sp.Options;
+                    Shot* shot = Shot.Create(scene_,
+                        options.Position.X, options.Position.Y, options.Position.Z,
+                        options.Direction.X, options.Direction.Y, options.Direction.Z,
+                        options.ViewUp.X, options.ViewUp.Y, options.ViewUp.Z);
+                    shotCreator.setMainShot(shot);
+                    shotCreator.OutputFilename = Alviria.Revit.FishEye.ShotCreator.GetShotFilename(options.Name);
+                    shotCreator.ContextFilepath = options.Context;
+                    SunPath.Logger.Instance.Print(StringConstants.MESSAGE_SHOT_CREATION_COMPLETE);
+                    SunPath.Logger.Instance.Print(string.Format("{0}: {1}", StringConstants.MESSAGE_SHOT_OUTPUT_FOLDER, shotCreator.OutputFolder));
+                    SunPath.Logger.Instance.Print(string.Format("{0}: {1}", StringConstants.MESSAGE_SHOT_OUTPUT_FILENAME, shotCreator.OutputFilename));
+
+                    m_Parent.SetStatusLabelFromOutside(string.Format("{0} {1}", status, StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_SHOT_CREATION_SAVING));
+                    SunPath.Logger.Instance.Print(StringConstants.MESSAGE_SHOT_SAVING);
+                    shotCreator.write();
+                    shotCreator.setMainShot(null);
+                    Shot.Release(shot);
+                    SunPath.Logger.Instance.Print(StringConstants.MESSAGE_SHOT_SAVING_COMPLETE);
+
+                    m_Parent.SetProgressBarValueFromOutside(i * 100.0 / sps.Count);
+                }
+                m_Parent.SetStatusLabelFromOutside(string.Format("{0}: {1}", StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_PREFIX, StringConstants.MANAGE_PANEL_SHOT_STATUS_LABEL_SHOT_CREATION_DONE));
+            }
+            catch (Exception e)
+            {
+                string errorCode = "E105";
+                Utils.MessageBoxUtils.ShowMessageBox(e.Message, errorCode);
+                SunPath.Logger.Instance.Print(e.Message, errorCode);
+            }
+            m_Parent.BlockButtonsFromOutside(false);
         }
     }
 }

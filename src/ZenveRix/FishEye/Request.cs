@@ -3,6 +3,30 @@ using System.Threading;
 
 namespace ZenveRix.FishEye
 {
+    /// <summary>
+    /// The requests that the manage pane hands to its handler; None is 0, what Take yields when
+    /// nothing is pending.
+    /// </summary>
+    enum RequestId
+    {
+        None = 0,
+        ClearShotpoints,
+        AddShotpoint,
+        AddShotpoints,
+        ListCameraSelect,
+        SelectPreviousCamera,
+        SelectNextCamera,
+        SelectCurrentCamera,
+        OpenSimpleCameraSelection,
+        OpenCameraSelection,
+        MakeShot,
+        ShowImages,
+        MakeScene,
+        RenderScene,
+        ExitScene,
+        Debug
+    }
+
     class Request
     {
         int m_Request;

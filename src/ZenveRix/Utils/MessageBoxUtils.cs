@@ -11,7 +11,7 @@ namespace ZenveRix.Utils
         /// </summary>
         public static DialogResult ShowMessageBox(string text, string errorCode)
         {
-            string caption = ZenveRix.StringConstants.APPLICATION_NAME;
+            string caption = StringConstants.APPLICATION_NAME;
             // The error code comes first, so "E103" and "Bad path" show as "E103. Bad path".
             string message = String.Format("{0}. {1}", errorCode, text);
             DialogResult result = MessageBox.Show(message, caption);
@@ -20,7 +20,7 @@ namespace ZenveRix.Utils
 
         public static DialogResult ShowMessageBox(string text)
         {
-            string caption = ZenveRix.StringConstants.APPLICATION_NAME;
+            string caption = StringConstants.APPLICATION_NAME;
             DialogResult result = MessageBox.Show(text, caption);
             return result;
         }
@@ -30,7 +30,7 @@ namespace ZenveRix.Utils
         /// </summary>
         public static DialogResult ShowMessageBox(string text, MessageBoxButtons buttons)
         {
-            string caption = ZenveRix.StringConstants.APPLICATION_NAME;
+            string caption = StringConstants.APPLICATION_NAME;
             DialogResult result = MessageBox.Show(text, caption, buttons);
             return result;
         }

@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using System.IO;
+using ZenveRix.Utils;
 
 namespace Alviria.Revit.FishEye
 {
@@ -29,6 +32,36 @@ namespace Alviria.Revit.FishEye
         MainCfg()
         {
             Init();
+        }
+
+        /// <summary>
+        /// Sets the folders beside the add-in assembly and reads FishEye.settings there again:
+        /// ShotpointOffset in millimetres, FaceAngle in degrees (kept in radians).
+        /// </summary>
+        public void Init()
+        {
+            assemblyFolder_ = Path.GetDirectoryName(typeof(MainCfg).Assembly.Location);
+            logFolder_ = Path.Combine(assemblyFolder_, "log");
+            Directory.CreateDirectory(logFolder_);
+
+            foreach (string line in File.ReadAllLines(Path.Combine(assemblyFolder_, "FishEye.settings")))
+            {
+                string[] pair = line.Split('=');
+                if (pair.Length != 2 || line.TrimStart().StartsWith("#"))
+                {
+                    continue;
+                }
+                double value = double.Parse(pair[1].Trim(), CultureInfo.InvariantCulture);
+                switch (pair[0].Trim())
+                {
+                    case "ShotpointOffset":
+                        shotpointOffset_ = Units.ToInternalFromMillimeters(value);
+                        break;
+                    case "FaceAngle":
+                        faceAngle_ = value * Math.PI / 180.0;
+                        break;
+                }
+            }
         }
 
         public string AssemblyFolder { get { return assemblyFolder_; } set { assemblyFolder_ = value; } }

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using ZenveRix.FishEye;
-using Localizer;
+using ZenveRix.LocaleUtils;
 using Autodesk.Revit.DB;
 using ZenveRix.Utils;
 using static ZenveRix.FishEye.Shot;
@@ -64,6 +64,66 @@ namespace Alviria.Revit.FishEye
         {
             additionalShot_ = additionalShot;
         }
+
+        /// <summary>
+        /// The output file name, without extension, of the shot made from the named camera.
+        /// </summary>
+        public static string GetShotFilename(string cameraName)
+        {
+            return string.Format("{0}-{1}", StringConstants.FISHEYE_CAMERA_SHOT_FILENAME_PREFIX, cameraName);
+        }
+
+        /// <summary>
+        /// The image of the main shot in the chosen style, with the substrate captions when
+        /// CreateLayout is set; null without a main shot.
+        /// </summary>
+        private void* createShotImage()
+        {
+            if (mainShot_ == null)
+            {
+                return null;
+            }
+            string[] captions = null;
+            if (CreateLayout)
+            {
+                captions = new string[]
+                {
+                    string.Format("{0}: {1}", StringConstants.CREATED_BY_PROPERTY_NAME, StringConstants.APPLICATION_NAME),
+                    string.Format("{0}: {1}", StringConstants.PROJECT_PROPERTY_NAME, DocumentTitle),
+                    string.Format("{0}: {1}", StringConstants.VIEW_PROPERTY_NAME, ViewTitle),
+                    string.Format("{0}: {1}", StringConstants.CREATION_TIME_PROPERTY_NAME, System.DateTime.Now)
+                };
+            }
+            return Shot.CreateImage((Shot*)mainShot_, ShotImageSize, ShotStyle, ReflectX, ReflectY, ContextFilepath, captions);
+        }
+
+        /// <summary>
+        /// A small preview of the main shot, without captions, for the shots browser.
+        /// </summary>
+        private void* createIcoImage()
+        {
+            if (mainShot_ == null)
+            {
+                return null;
+            }
+            return Shot.CreateImage((Shot*)mainShot_, IcoImageSize, ShotStyle, ReflectX, ReflectY, ContextFilepath, null);
+        }
+
+        private void writeImage(void* image, ImageWriteFormat format)
+        {
+            string extension;
+            switch (format)
+            {
+                case ImageWriteFormat.FE_IF_ICO: extension = ".ico"; break;
+                case ImageWriteFormat.FE_IF_SVG: extension = ".svg"; break;
+                case ImageWriteFormat.FE_IF_JPG: extension = ".jpg"; break;
+                default: extension = ".pdf"; break;
+            }
+            Shot.WriteImage(image, System.IO.Path.Combine(OutputFolder, OutputFilename + extension), format);
+        }
+
+        private const int ShotImageSize = 1024;
+        private const int IcoImageSize = 128;
                 
         /// <summary>
         /// Writes nothing unless at least one of SVG, JPG or PDF is set, and nothing at all if
@@ -105,6 +165,16 @@ namespace Alviria.Revit.FishEye
                         {
                             writeImage(img, ImageWriteFormat.FE_IF_PDF);
                         }
+                    }
+
+                    if (img != null)
+                    {
+                        Shot.ReleaseImage(img);
+                    }
+
+                    if (ico != null)
+                    {
+                        Shot.ReleaseImage(ico);
                     }
                 }                
             }                

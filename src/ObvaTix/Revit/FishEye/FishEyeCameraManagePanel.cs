@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Operation = ZenveRix.FishEye.RequestId;
 using Alviria.Revit.Utils;
-using ObvaTix.Revit.HelpersClasses;
 using System.IO;
 
 namespace ObvaTix.Revit.FishEye
@@ -170,7 +169,7 @@ namespace ObvaTix.Revit.FishEye
             cameraGrid_.ColumnDefinitions.Add(new ColumnDefinition());
             cameraGrid_.ColumnDefinitions.Add(new ColumnDefinition());
 
-            cameraViewCombobox_=  Module1.clj();
+            cameraViewCombobox_=  ManagePanelUtils.CreateCombobox();
             cameraViewCombobox_.Background = System.Windows.Media.Brushes.White;
             cameraViewCombobox_.Items.Add(StringConstants.MANAGE_PANEL_CAMERA_VIEW_UP_PROPERTY_NAME);
             cameraViewCombobox_.Items.Add(StringConstants.MANAGE_PANEL_CAMERA_VIEW_BY_NORMAL_PROPERTY_NAME);
@@ -178,7 +177,7 @@ namespace ObvaTix.Revit.FishEye
             // picks a value.
             cameraViewCombobox_.SelectedIndex = 0;
 
-            Module1.cli(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_VIEW_PROPERTY_NAME, cameraViewCombobox_);
+            ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_VIEW_PROPERTY_NAME, cameraViewCombobox_);
             
 
             cameraFormatPdfCheckbox_ = new CheckBox();
@@ -186,12 +185,15 @@ namespace ObvaTix.Revit.FishEye
             cameraFormatPdfCheckbox_.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
             cameraFormatPdfCheckbox_.VerticalAlignment = System.Windows.VerticalAlignment.Center;
 
+            ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_PDF_PROPERTY_NAME,
+                cameraFormatPdfCheckbox_);
+
             cameraFormatPngCheckbox_ = new CheckBox();
             cameraFormatPngCheckbox_.IsChecked = true;
             cameraFormatPngCheckbox_.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
             cameraFormatPngCheckbox_.VerticalAlignment = System.Windows.VerticalAlignment.Center;
 
-            Module1.cli(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_PNG_PROPERTY_NAME,
+            ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_PNG_PROPERTY_NAME,
                 cameraFormatPngCheckbox_);
 
             cameraFormatSvgCheckbox_ = new CheckBox();
@@ -199,7 +201,7 @@ namespace ObvaTix.Revit.FishEye
             cameraFormatSvgCheckbox_.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
             cameraFormatSvgCheckbox_.VerticalAlignment = System.Windows.VerticalAlignment.Center;
 
-            Module1.cli(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_SVG_PROPERTY_NAME,
+            ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_SVG_PROPERTY_NAME,
                 cameraFormatSvgCheckbox_);
 
             createSubstrateCheckbox_ = new CheckBox();
@@ -207,7 +209,7 @@ namespace ObvaTix.Revit.FishEye
             createSubstrateCheckbox_.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
             createSubstrateCheckbox_.VerticalAlignment = System.Windows.VerticalAlignment.Center;
 
-            Module1.cli(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_CREATE_SUBSTRATE_PROPERTY_NAME,
+            ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_CREATE_SUBSTRATE_PROPERTY_NAME,
                 createSubstrateCheckbox_);
 
             cameraReflectionXCheckbox_ = new CheckBox();
@@ -216,7 +218,7 @@ namespace ObvaTix.Revit.FishEye
             cameraReflectionXCheckbox_.VerticalAlignment = System.Windows.VerticalAlignment.Center;
             cameraReflectionXCheckbox_.IsChecked = false;
 
-            Module1.cli(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_REFLECT_X_PROPERTY_NAME,
+            ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_REFLECT_X_PROPERTY_NAME,
                 cameraReflectionXCheckbox_);
 
             cameraReflectionYCheckbox_ = new CheckBox();
@@ -225,10 +227,10 @@ namespace ObvaTix.Revit.FishEye
             cameraReflectionYCheckbox_.VerticalAlignment = System.Windows.VerticalAlignment.Center;
             cameraReflectionYCheckbox_.IsChecked = false;
 
-            Module1.cli(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_REFLECT_Y_PROPERTY_NAME,
+            ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_REFLECT_Y_PROPERTY_NAME,
                 cameraReflectionYCheckbox_);
 
-            shotStyle_ = Module1.clj();
+            shotStyle_ = ManagePanelUtils.CreateCombobox();
             shotStyle_.Background = System.Windows.Media.Brushes.White;
             ComboBoxItem shotStyleDefault = new ComboBoxItem();
             shotStyleDefault.Content = StringConstants.MANAGE_PANEL_CAMERA_SHOT_STYLE_PROPERTY_VALUE_DEFAULT;
@@ -248,15 +250,15 @@ namespace ObvaTix.Revit.FishEye
             // The default style is selected so that GetShotStyle returns 0 and not -1 at start.
             shotStyle_.SelectedIndex = 0;
 
-            Module1.cli(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_SHOT_STYLE_PROPERTY_NAME, shotStyle_);
+            ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_SHOT_STYLE_PROPERTY_NAME, shotStyle_);
 
             // The box is read-only, so the path can only come from the browse dialog or from
             // SetOutputFolder.
-            cameraOutputFolderTextbox_ = Module1.clh(); ;
+            cameraOutputFolderTextbox_ = ManagePanelUtils.CreateTextbox(); ;
             cameraOutputFolderTextbox_.IsReadOnly = true;
             cameraOutputFolderTextbox_.Background = System.Windows.Media.Brushes.White;
 
-            Module1.cli(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_OUTPUT_FOLDER_PROPERTY_NAME, cameraOutputFolderTextbox_);
+            ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_OUTPUT_FOLDER_PROPERTY_NAME, cameraOutputFolderTextbox_);
 
             cameraPanel_.Children.Add(cameraGrid_);
 
@@ -484,7 +486,7 @@ namespace ObvaTix.Revit.FishEye
             contextGrid_.ColumnDefinitions.Add(new ColumnDefinition());
             contextGrid_.ColumnDefinitions.Add(new ColumnDefinition());
 
-            contextImageFileTextbox_ = Module1.clh(); ;
+            contextImageFileTextbox_ = ManagePanelUtils.CreateTextbox(); ;
             contextImageFileTextbox_.IsReadOnly = true;
             contextImageFileTextbox_.Background = System.Windows.Media.Brushes.White;
 
@@ -703,12 +705,12 @@ namespace ObvaTix.Revit.FishEye
 
         private void OnShotpointsVisabilityCheckbox_Checked(object sender, RoutedEventArgs e)
         {
-            this.MakeRequest(Operation.HIDE_SHOTPOINTS);
+            this.MakeRequest(Operation.MakeScene);
         }
 
         private void OnShotpointsVisabilityCheckbox_Unchecked(object sender, RoutedEventArgs e)
         {
-            this.MakeRequest(Operation.SHOW_SHOTPOINTS);
+            this.MakeRequest(Operation.ExitScene);
         }
 
         private void OnAnyCBX_SelectionChanged(object sender,
@@ -719,37 +721,37 @@ namespace ObvaTix.Revit.FishEye
 
         private void OnClearButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.CLEAR_ALL_SHOTPOINTS);
+            MakeRequest(Operation.ClearShotpoints);
         }
 
         private void OnFaceButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.SELECT_SHOTPOINT);
+            MakeRequest(Operation.AddShotpoint);
         }
 
         private void OnManyPointsButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.SELECT_SHOTPOINTS_ON_SURFACE);
+            MakeRequest(Operation.AddShotpoints);
         }
 
         private void OnSingleCameraShotButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.CAMERA_SAVE_SINGLE_SHOT);
+            MakeRequest(Operation.MakeShot);
         }
 
         private void OnSelectCamerasButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.CAMERA_SELECT_SHOT_POINTS);
+            MakeRequest(Operation.OpenSimpleCameraSelection);
         }
 
         private void OnSelectCamerasButton2_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.CAMERA_CREATE_NEW_SHOTS);
+            MakeRequest(Operation.OpenCameraSelection);
         }
 
         private void OnOpenImageViewDialogButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.OPEN_IMAGE_VIEW_DIALOG);
+            MakeRequest(Operation.ShowImages);
         }
 
         /// <summary>

@@ -37,18 +37,18 @@ namespace ObvaTix.Revit.FishEye
 
             // Icons are read from the Ico folder next to the add-in assembly, so they must be
             // deployed beside it or the constructor throws.
-            Bitmap notFoundImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico\\image_not_found.png"));
+            Bitmap notFoundImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico/image_not_found.png"));
             // Scales to 200 px wide and keeps the aspect ratio with integer division, e.g. a
             // 640x480 source gives 200x150. A zero-width source would throw.
             this.Image = new Bitmap(notFoundImage, 200, notFoundImage.Height * 200 / notFoundImage.Width);
 
-            Bitmap pdfImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico\\pdf-30.png"));
+            Bitmap pdfImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico/pdf-30.png"));
             // Icons are scaled to 27 px wide so they fit inside the 29x29 buttons, e.g. 30x30
             // becomes 27x27.
             this.pdfButtonImage_ = new Bitmap(pdfImage, 27, pdfImage.Height * 27 / pdfImage.Width);
-            Bitmap svgImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico\\svg-30.png"));
+            Bitmap svgImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico/svg-30.png"));
             this.svgButtonImage_ = new Bitmap(svgImage, 27, svgImage.Height * 27 / svgImage.Width);
-            Bitmap jpgImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico\\jpg-30.png"));
+            Bitmap jpgImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico/jpg-30.png"));
             this.jpgButtonImage_ = new Bitmap(jpgImage, 27, jpgImage.Height * 27 / jpgImage.Width);
 
             // If the directory is missing, the not-found preview and empty paths remain, so
