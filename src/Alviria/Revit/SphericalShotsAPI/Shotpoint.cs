@@ -80,11 +80,6 @@ namespace Alviria.Revit.SphericalShotsAPI
             return new Shotpoint(options, shape);
         }
 
-        internal static long ReadViewId(DirectShape shape)
-        {
-            return JsonConvert.DeserializeObject<ShotpointData>(shape.ApplicationDataId).ViewId;
-        }
-
         private static XYZ ToXYZ(double[] v)
         {
             return new XYZ(v[0], v[1], v[2]);

@@ -27,9 +27,14 @@ namespace Alviria.Revit.SphericalShotsAPI
             {
                 foreach (DirectShape shape in collector.OfClass(typeof(DirectShape)).ToElements())
                 {
-                    if (shape.ApplicationId == Shotpoint.ApplicationIdMarker && Shotpoint.ReadViewId(shape) == viewId.Value)
+                    if (shape.ApplicationId != Shotpoint.ApplicationIdMarker)
                     {
-                        shotpoints.Add(Shotpoint.Read(shape));
+                        continue;
+                    }
+                    Shotpoint shotpoint = Shotpoint.Read(shape);
+                    if (shotpoint.Options.View != null && shotpoint.Options.View.Id.Equals(viewId))
+                    {
+                        shotpoints.Add(shotpoint);
                     }
                 }
             }
