@@ -31,10 +31,7 @@ namespace Autodesk.Revit.Attributes
     {
         public TransactionAttribute(TransactionMode mode)
         {
-            Mode = mode;
         }
-
-        public TransactionMode Mode { get; }
     }
 }
 
@@ -57,8 +54,6 @@ namespace Autodesk.Revit.DB
 
         public long Value { get; }
 
-        public int IntegerValue { get { return (int)Value; } }
-
         public int CompareTo(ElementId other)
         {
             return Value.CompareTo(other.Value);
@@ -80,19 +75,8 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class ElementSet : IEnumerable
+    public class ElementSet
     {
-        private readonly List<Element> elements_ = new List<Element>();
-
-        public void Insert(Element element)
-        {
-            elements_.Add(element);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return elements_.GetEnumerator();
-        }
     }
 
     public class Category
@@ -218,10 +202,7 @@ namespace Autodesk.Revit.DB
         public Transaction(Document document, string name)
         {
             document_ = document;
-            Name = name;
         }
-
-        public string Name { get; }
 
         public void Start()
         {

@@ -11,18 +11,11 @@ namespace Autodesk.Revit.DB
     {
         public UV(double u, double v)
         {
-            U = u;
-            V = v;
         }
-
-        public double U { get; }
-        public double V { get; }
     }
 
     public class XYZ
     {
-        public static readonly XYZ Zero = new XYZ(0, 0, 0);
-        public static readonly XYZ BasisX = new XYZ(1, 0, 0);
         public static readonly XYZ BasisY = new XYZ(0, 1, 0);
         public static readonly XYZ BasisZ = new XYZ(0, 0, 1);
 
@@ -97,16 +90,7 @@ namespace Autodesk.Revit.DB
 
     public class Line : GeometryObject
     {
-        private readonly XYZ[] ends_;
-
-        private Line(XYZ end0, XYZ end1)
-        {
-            ends_ = new[] { end0, end1 };
-        }
-
-        public static Line CreateBound(XYZ end0, XYZ end1) { return new Line(end0, end1); }
-
-        public XYZ GetEndPoint(int index) { return ends_[index]; }
+        public static Line CreateBound(XYZ end0, XYZ end1) { return new Line(); }
     }
 
     public class MeshTriangle

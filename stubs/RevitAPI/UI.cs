@@ -92,8 +92,6 @@ namespace Autodesk.Revit.UI
         string GetName();
     }
 
-    public enum ExternalEventRequest { Accepted, Pending, Denied, TimedOut }
-
     public class ExternalEvent
     {
         private readonly IExternalEventHandler handler_;
@@ -109,10 +107,9 @@ namespace Autodesk.Revit.UI
         }
 
         /// <summary>Stand-in: runs the handler at once with the active application.</summary>
-        public ExternalEventRequest Raise()
+        public void Raise()
         {
             handler_.Execute(UIApplication.Active);
-            return ExternalEventRequest.Accepted;
         }
     }
 
