@@ -100,10 +100,9 @@ namespace ZenveRix.DockablePaneHelpers
                 }
                 else
                 {
-                    // Height was pinned to the header, so RenderSize is used as the full height;
-                    // it may not match the content's natural size.
-                    System.Windows.Size sz = this.RenderSize;
-                    Height = sz.Height;
+                    // Height was pinned to the header, so it is unset again and the section
+                    // takes its content's natural size.
+                    Height = double.NaN;
                     ChangeHeaderImage(true);
                 }
             }

@@ -445,13 +445,15 @@ namespace ZenveRix.FishEye
                     var list = dialog.GetCamerasContextChanged();
                     if (list.Count > 0)
                     {
-                        Transaction transaction = new Transaction(document, StringConstants.APPLICATION_NAME + " - " + StringConstants.TRANSACTION_SHOTPOINT_CREATION);
-                        transaction.Start();
-                        foreach (Alviria.Revit.SphericalShotsAPI.Shotpoint camera in list)
+                        using (Transaction transaction = new Transaction(document, StringConstants.APPLICATION_NAME + " - " + StringConstants.TRANSACTION_SHOTPOINT_CREATION))
                         {
-                            camera.SetContextFilepath(camera.Options.Context);
+                            transaction.Start();
+                            foreach (Alviria.Revit.SphericalShotsAPI.Shotpoint camera in list)
+                            {
+                                camera.SetContextFilepath(camera.Options.Context);
+                            }
+                            transaction.Commit();
                         }
-                        transaction.Commit();
                     }
                 }
                 catch (Exception e)
@@ -484,13 +486,15 @@ namespace ZenveRix.FishEye
                     var list = dialog.GetCamerasContextChanged();
                     if (list.Count > 0)
                     {
-                        Transaction transaction = new Transaction(document, StringConstants.APPLICATION_NAME + " - " + StringConstants.TRANSACTION_SHOTPOINT_CREATION);
-                        transaction.Start();
-                        foreach (Alviria.Revit.SphericalShotsAPI.Shotpoint camera in list)
+                        using (Transaction transaction = new Transaction(document, StringConstants.APPLICATION_NAME + " - " + StringConstants.TRANSACTION_SHOTPOINT_CREATION))
                         {
-                            camera.SetContextFilepath(camera.Options.Context);
+                            transaction.Start();
+                            foreach (Alviria.Revit.SphericalShotsAPI.Shotpoint camera in list)
+                            {
+                                camera.SetContextFilepath(camera.Options.Context);
+                            }
+                            transaction.Commit();
                         }
-                        transaction.Commit();
                     }
 
                     var cameras = dialog.GetCameras();

@@ -34,6 +34,7 @@ namespace msclr.interop
 				// Both branches free the same block; Dispose(true) is the only path shown that
 				// calls this.
 				Module1.ReleaseMemoryBlock((void*)_ptr);
+				_ptr = null;
 			}
 			else
 			{
@@ -70,10 +71,10 @@ namespace msclr.interop
 
 		private void cleanup()
 		{
-			// Frees when the handle is set but does not reset it, so disposing twice would free
-			// the same block twice.
+			// Frees when the handle is set and resets it, so disposing twice frees the block once.
 			if (_ip != IntPtr.Zero)
 				Marshal.FreeHGlobal(_ip);
+			_ip = IntPtr.Zero;
 		}
 
 		protected virtual void Dispose(bool disposing)

@@ -41,15 +41,19 @@ namespace ObvaTix.Revit.FishEye
             // Scales to 200 px wide and keeps the aspect ratio with integer division, e.g. a
             // 640x480 source gives 200x150. A zero-width source would throw.
             this.Image = new Bitmap(notFoundImage, 200, notFoundImage.Height * 200 / notFoundImage.Width);
+            notFoundImage.Dispose();
 
             Bitmap pdfImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico/pdf-30.png"));
             // Icons are scaled to 27 px wide so they fit inside the 29x29 buttons, e.g. 30x30
             // becomes 27x27.
             this.pdfButtonImage_ = new Bitmap(pdfImage, 27, pdfImage.Height * 27 / pdfImage.Width);
+            pdfImage.Dispose();
             Bitmap svgImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico/svg-30.png"));
             this.svgButtonImage_ = new Bitmap(svgImage, 27, svgImage.Height * 27 / svgImage.Width);
+            svgImage.Dispose();
             Bitmap jpgImage = new Bitmap(Path.Combine(Path.GetDirectoryName(this.GetType().Assembly.Location), "Ico/jpg-30.png"));
             this.jpgButtonImage_ = new Bitmap(jpgImage, 27, jpgImage.Height * 27 / jpgImage.Width);
+            jpgImage.Dispose();
 
             // If the directory is missing, the not-found preview and empty paths remain, so
             // CreateControl disables all three buttons.
@@ -61,21 +65,25 @@ namespace ObvaTix.Revit.FishEye
                 {
                     Bitmap icoImage = new Bitmap(Path.Combine(directory, filename + ".ico"));
                     Image = new Bitmap(icoImage, 200, icoImage.Height * 200 / icoImage.Width);
+                    icoImage.Dispose();
                 }
                 else if (File.Exists(Path.Combine(directory, filename + ".jpg")))
                 {
                     Bitmap jpgPreview = new Bitmap(Path.Combine(directory, filename + ".jpg"));
                     Image = new Bitmap(jpgPreview, 200, jpgPreview.Height * 200 / jpgPreview.Width);
+                    jpgPreview.Dispose();
                 }
                 else if (File.Exists(Path.Combine(directory, filename + ".jpeg")))
                 {
                     Bitmap jpegPreview = new Bitmap(Path.Combine(directory, filename + ".jpeg"));
                     Image = new Bitmap(jpegPreview, 200, jpegPreview.Height * 200 / jpegPreview.Width);
+                    jpegPreview.Dispose();
                 }
                 else if (File.Exists(Path.Combine(directory, filename + ".png")))
                 {
                     Bitmap pngPreview = new Bitmap(Path.Combine(directory, filename + ".png"));
                     Image = new Bitmap(pngPreview, 200, pngPreview.Height * 200 / pngPreview.Width);
+                    pngPreview.Dispose();
                 }
 
                 if (File.Exists(Path.Combine(directory, filename + ".pdf")))
@@ -242,6 +250,7 @@ namespace ObvaTix.Revit.FishEye
            int width = ((Panel)sender).Width - 1;
            var pen = new Pen(Color.Black);
            graphics.DrawRectangle(pen, 0, 0, width, height);
+           pen.Dispose();
         }
 
         /// <summary>
