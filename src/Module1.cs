@@ -31,12 +31,12 @@ internal partial class Module1
     /// The character data of a native narrow string: inline while it fits, else behind the
     /// pointer.
     /// </summary>
-    internal static unsafe sbyte* cdl(std.NarrowStringBuffer* str)
+    internal static unsafe sbyte* GetNarrowStringData(std.NarrowStringBuffer* str)
     {
         return str->Capacity > std.NarrowStringBuffer.InlineCapacity ? str->Ptr : str->Buf;
     }
 
-    internal static unsafe char* ett(std.WideStringBuffer* str)
+    internal static unsafe char* GetWideStringData(std.WideStringBuffer* str)
     {
         return str->Capacity > std.WideStringBuffer.InlineCapacity ? str->Ptr : str->Buf;
     }

@@ -26,10 +26,10 @@ namespace ZenveRix.DockablePaneHelpers
         /// <summary>
         /// The arrow-up image marks the expanded state and is shown first.
         /// </summary>
-        public RevitStyleExpander(string _Title, BitmapImage _ArrowUpBitmapImage, BitmapImage m_ArrowDownBitmapImage)
+        public RevitStyleExpander(string title, BitmapImage arrowUpBitmapImage, BitmapImage arrowDownBitmapImage)
         {
-            m_ArrowUpBitmapImage = _ArrowUpBitmapImage;
-            this.m_ArrowDownBitmapImage = m_ArrowDownBitmapImage;
+            m_ArrowUpBitmapImage = arrowUpBitmapImage;
+            m_ArrowDownBitmapImage = arrowDownBitmapImage;
 
             // Header
             m_Header = new Grid();
@@ -48,7 +48,7 @@ namespace ZenveRix.DockablePaneHelpers
 
             m_HeaderName.VerticalAlignment = VerticalAlignment.Center;
             m_HeaderName.HorizontalAlignment = HorizontalAlignment.Left;
-            m_HeaderName.Content = _Title;
+            m_HeaderName.Content = title;
             Grid.SetRow(m_HeaderName, 0);
             Grid.SetColumn(m_HeaderName, 0);
             m_Header.Children.Add(m_HeaderName);
@@ -74,9 +74,9 @@ namespace ZenveRix.DockablePaneHelpers
             System.GC.KeepAlive(this);
         }
 
-        private void ChangeHeaderImage(bool _Direction)
+        private void ChangeHeaderImage(bool expanded)
         {
-            if (_Direction == true)
+            if (expanded == true)
             {
                 m_HeaderImage.Source = m_ArrowUpBitmapImage;
             }

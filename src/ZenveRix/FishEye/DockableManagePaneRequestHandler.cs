@@ -33,7 +33,7 @@ namespace ZenveRix.FishEye
             }
         }
 
-        unsafe public FishEyeCameraManagePanel Parent2
+        unsafe public FishEyeCameraManagePanel Parent
         {
             get
             {
@@ -195,11 +195,11 @@ namespace ZenveRix.FishEye
                         }
                         try
                         {
-                            ShotpointsManager mpc = ShotpointsManager.Instance;
+                            ShotpointsManager shotpointsManager = ShotpointsManager.Instance;
                             ElementId viewID = document.ActiveView.Id;
                             // Only the last shotpoint in the list is queued for rendering, so a
                             // view with 3 shotpoints shoots the third.
-                            List<Shotpoint> sps = mpc.GetViewShotpoints(document, viewID);
+                            List<Shotpoint> sps = shotpointsManager.GetViewShotpoints(document, viewID);
                             if (sps.Count > 0)
                             {
                                 selectedShotpoints_.Clear();
@@ -402,8 +402,8 @@ namespace ZenveRix.FishEye
             t.Start();
 
             var list = new LinkedList<ElementId>();
-            var smg = Alviria.Revit.SphericalShotsAPI.ShotpointsManager.Instance;
-            foreach (var sp in smg.GetViewShotpoints(document, document.ActiveView.Id))
+            var shotpointsManager = Alviria.Revit.SphericalShotsAPI.ShotpointsManager.Instance;
+            foreach (var sp in shotpointsManager.GetViewShotpoints(document, document.ActiveView.Id))
             {
                 list.AddLast(sp.Id);
             }
@@ -527,10 +527,10 @@ namespace ZenveRix.FishEye
         unsafe private void SetShotpointsVisability(UIApplication uiapp, bool isVisible)
         {
             var list = new List<ElementId>();
-            ShotpointsManager mpc = ShotpointsManager.Instance;
+            ShotpointsManager shotpointsManager = ShotpointsManager.Instance;
             ElementId viewID = uiapp.ActiveUIDocument.Document.ActiveView.Id;
             Document document = uiapp.ActiveUIDocument.Document;
-            List<Alviria.Revit.SphericalShotsAPI.Shotpoint> sps = mpc.GetViewShotpoints(document, viewID);
+            List<Alviria.Revit.SphericalShotsAPI.Shotpoint> sps = shotpointsManager.GetViewShotpoints(document, viewID);
             if ((sps != null) && (sps.Count > 0))
             {
                 foreach (Alviria.Revit.SphericalShotsAPI.Shotpoint sp in sps)
@@ -567,11 +567,11 @@ namespace ZenveRix.FishEye
                     {
                         tName = StringConstants.TRANSACTION_SHOTPOINT_HIDE;
                     }
-                    var transaction_regioninstanceselection = new Transaction(
+                    var transaction = new Transaction(
                         uiapp.ActiveUIDocument.Document,
                         StringConstants.APPLICATION_NAME + " - " + tName
                     );
-                    transaction_regioninstanceselection.Start();
+                    transaction.Start();
                     if (isVisible)
                     {
                         uiapp.ActiveUIDocument.Document.ActiveView.UnhideElements(list);
@@ -580,7 +580,7 @@ namespace ZenveRix.FishEye
                     {
                         uiapp.ActiveUIDocument.Document.ActiveView.HideElements(list);
                     }
-                    transaction_regioninstanceselection.Commit();
+                    transaction.Commit();
                 }
             }
             System.GC.KeepAlive(this);
@@ -599,8 +599,8 @@ namespace ZenveRix.FishEye
 
             if (scene_ != null)
             {
-                ShotpointsManager mpc = ShotpointsManager.Instance;
-                foreach (var sp in mpc.GetViewShotpoints(document, view.Id))
+                ShotpointsManager shotpointsManager = ShotpointsManager.Instance;
+                foreach (var sp in shotpointsManager.GetViewShotpoints(document, view.Id))
                 {
                     if (shotpointIds.Contains(sp.Id))
                     {
@@ -610,8 +610,7 @@ namespace ZenveRix.FishEye
                 Alviria.Revit.FishEye.ShotCreator shotCreator = new Alviria.Revit.FishEye.ShotCreator();
                 shotCreator.DocumentTitle = document.Title;
                 shotCreator.ViewTitle = view.Title;
-                // The JPG flag is driven by the panel's PNG export setting.
-                shotCreator.JPG = m_Parent.NeedExportPNG();
+                shotCreator.JPG = m_Parent.NeedExportJPG();
                 shotCreator.SVG = m_Parent.NeedExportSVG();
                 shotCreator.PDF = m_Parent.NeedExportPDF();
                 shotCreator.ReflectX = m_Parent.NeedReflectX();

@@ -10,13 +10,13 @@ namespace ZenveRix.Utils
 		/// </summary>
 		public static unsafe string ToCliString(std.NarrowStdString* inputString)
 		{
-			string retVal = new string(Module1.cdl((std.NarrowStringBuffer*)inputString));
+			string retVal = new string(Module1.GetNarrowStringData((std.NarrowStringBuffer*)inputString));
 			return retVal;
 		}
 
 		public static unsafe string ToCliString(std.WideStdString* inputString)
 		{
-			string retVal = new string(Module1.ett((std.WideStringBuffer*)inputString));
+			string retVal = new string(Module1.GetWideStringData((std.WideStringBuffer*)inputString));
 			return retVal;
 		}
 

@@ -185,20 +185,20 @@ namespace Alviria.Revit.Utils
         /// <summary>
         /// Simple method for creation of BitmapImage with image stream as parameter
         /// </summary>
-        /// <param name="_BitmapImageStream">isolated storage stream, where png images are stored</param>
+        /// <param name="bitmapImageStream">isolated storage stream, where png images are stored</param>
         /// <returns></returns>
-        public static BitmapImage CreateBitmapImageInstance(System.IO.Stream _BitmapImageStream)
+        public static BitmapImage CreateBitmapImageInstance(System.IO.Stream bitmapImageStream)
         {
             // Only StreamSource is set between BeginInit and EndInit; without OnLoad cache option
             // the stream may be read after this returns, so callers should keep it open until the
             // image is used.
-            BitmapImage btmap_init = new BitmapImage();
+            BitmapImage bitmapImage = new BitmapImage();
 
-            btmap_init.BeginInit();
-            btmap_init.StreamSource = _BitmapImageStream;
-            btmap_init.EndInit();
+            bitmapImage.BeginInit();
+            bitmapImage.StreamSource = bitmapImageStream;
+            bitmapImage.EndInit();
 
-            return btmap_init;
+            return bitmapImage;
         }
     }
 }

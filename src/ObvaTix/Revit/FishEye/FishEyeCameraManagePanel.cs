@@ -7,7 +7,6 @@ using System.Windows;
 using System.Drawing;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Operation = ZenveRix.FishEye.RequestId;
 using Alviria.Revit.Utils;
 using System.IO;
 
@@ -38,7 +37,7 @@ namespace ObvaTix.Revit.FishEye
         private TextBox cameraOutputFolderTextbox_ = null;
         private Button cameraOutputFolderBrowseButton_ = null;
         private CheckBox cameraFormatPdfCheckbox_ = null;
-        private CheckBox cameraFormatPngCheckbox_ = null;
+        private CheckBox cameraFormatJpgCheckbox_ = null;
         private CheckBox cameraFormatSvgCheckbox_ = null;
         private CheckBox cameraReflectionXCheckbox_ = null;
         private CheckBox cameraReflectionYCheckbox_ = null;
@@ -74,7 +73,7 @@ namespace ObvaTix.Revit.FishEye
         public FishEyeCameraManagePanel()
         {
             externalEventHandler_ = new DockableManagePaneRequestHandler();
-            externalEventHandler_.Parent2 = this;
+            externalEventHandler_.Parent = this;
             externalEvent_ = ExternalEvent.Create(externalEventHandler_);
             InitializeComponent();
         }
@@ -150,7 +149,7 @@ namespace ObvaTix.Revit.FishEye
             m_ArrowDownBitmapImage = Module1.GetBitmapImage("Ico/arrow-down.png");
 
             InitializeCameraPanel();
-            InitializeShotpoinsPanel();
+            InitializeShotpointsPanel();
             InitializeShotPanel();
 
             this.Content = mainScroll_;
@@ -188,13 +187,13 @@ namespace ObvaTix.Revit.FishEye
             ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_PDF_PROPERTY_NAME,
                 cameraFormatPdfCheckbox_);
 
-            cameraFormatPngCheckbox_ = new CheckBox();
-            cameraFormatPngCheckbox_.IsChecked = true;
-            cameraFormatPngCheckbox_.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
-            cameraFormatPngCheckbox_.VerticalAlignment = System.Windows.VerticalAlignment.Center;
+            cameraFormatJpgCheckbox_ = new CheckBox();
+            cameraFormatJpgCheckbox_.IsChecked = true;
+            cameraFormatJpgCheckbox_.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
+            cameraFormatJpgCheckbox_.VerticalAlignment = System.Windows.VerticalAlignment.Center;
 
             ManagePanelUtils.AddPropertyToGrid(cameraGrid_, StringConstants.MANAGE_PANEL_CAMERA_FORMAT_PNG_PROPERTY_NAME,
-                cameraFormatPngCheckbox_);
+                cameraFormatJpgCheckbox_);
 
             cameraFormatSvgCheckbox_ = new CheckBox();
             cameraFormatSvgCheckbox_.IsChecked = true;
@@ -280,7 +279,7 @@ namespace ObvaTix.Revit.FishEye
             GC.KeepAlive(this);
         }
 
-        private void InitializeShotpoinsPanel()
+        private void InitializeShotpointsPanel()
         {
             shotPointsExpander_ = new RevitStyleExpander(StringConstants.MANAGE_PANEL_SHOTPOINTS_EXPANDER_TITLE,
             m_ArrowUpBitmapImage, m_ArrowDownBitmapImage);
@@ -447,7 +446,7 @@ namespace ObvaTix.Revit.FishEye
             newShotsButton_.Margin = new Thickness(0, 5, 0, 5);
             newShotsButton_.ToolTip = StringConstants.MANAGE_PANEL_SHOT_NEW_SHOTS_BUTTON_TITLE;
             newShotsButton_.Content = Module1.GetImage("Ico/camera_selection_new-100.png");
-            newShotsButton_.Click += this.OnSelectCamerasButton2_Click;
+            newShotsButton_.Click += this.OnSelectNewCamerasButton_Click;
 
             Grid.SetRow(newShotsButton_, 0);
             Grid.SetColumn(newShotsButton_, 2);
@@ -628,9 +627,9 @@ namespace ObvaTix.Revit.FishEye
             return r;
         }
 
-        public bool NeedExportPNG()
+        public bool NeedExportJPG()
         {
-            bool r = cameraFormatPngCheckbox_.IsChecked.Value;
+            bool r = cameraFormatJpgCheckbox_.IsChecked.Value;
             GC.KeepAlive(this);
             return r;
         }
@@ -705,12 +704,12 @@ namespace ObvaTix.Revit.FishEye
 
         private void OnShotpointsVisabilityCheckbox_Checked(object sender, RoutedEventArgs e)
         {
-            this.MakeRequest(Operation.MakeScene);
+            this.MakeRequest(RequestId.MakeScene);
         }
 
         private void OnShotpointsVisabilityCheckbox_Unchecked(object sender, RoutedEventArgs e)
         {
-            this.MakeRequest(Operation.ExitScene);
+            this.MakeRequest(RequestId.ExitScene);
         }
 
         private void OnAnyCBX_SelectionChanged(object sender,
@@ -721,37 +720,37 @@ namespace ObvaTix.Revit.FishEye
 
         private void OnClearButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.ClearShotpoints);
+            MakeRequest(RequestId.ClearShotpoints);
         }
 
         private void OnFaceButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.AddShotpoint);
+            MakeRequest(RequestId.AddShotpoint);
         }
 
         private void OnManyPointsButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.AddShotpoints);
+            MakeRequest(RequestId.AddShotpoints);
         }
 
         private void OnSingleCameraShotButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.MakeShot);
+            MakeRequest(RequestId.MakeShot);
         }
 
         private void OnSelectCamerasButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.OpenSimpleCameraSelection);
+            MakeRequest(RequestId.OpenSimpleCameraSelection);
         }
 
-        private void OnSelectCamerasButton2_Click(object sender, RoutedEventArgs e)
+        private void OnSelectNewCamerasButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.OpenCameraSelection);
+            MakeRequest(RequestId.OpenCameraSelection);
         }
 
         private void OnOpenImageViewDialogButton_Click(object sender, RoutedEventArgs e)
         {
-            MakeRequest(Operation.ShowImages);
+            MakeRequest(RequestId.ShowImages);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace ObvaTix.Revit.FishEye
         public string Directory { get; set; }
 
         public string PDF { get; set; }
-        public string PNG { get; set; }
+        public string JPG { get; set; }
         public string SVG { get; set; }
         public Image Image { get; set; }
         public Image pdfButtonImage_ { get; set; }
@@ -32,7 +32,7 @@ namespace ObvaTix.Revit.FishEye
             this.Directory = directory;
             this.ParentActionCombobox = parentActionCombobox;
             PDF = String.Empty;
-            PNG = String.Empty;
+            JPG = String.Empty;
             SVG = String.Empty;
 
             // Icons are read from the Ico folder next to the add-in assembly, so they must be
@@ -98,7 +98,7 @@ namespace ObvaTix.Revit.FishEye
 
                 if (File.Exists(Path.Combine(directory, filename + ".jpg")))
                 {
-                    PNG = Path.Combine(directory, filename + ".jpg");
+                    JPG = Path.Combine(directory, filename + ".jpg");
                 }
             }
         }
@@ -199,21 +199,21 @@ namespace ObvaTix.Revit.FishEye
         {
             if (ParentActionCombobox.SelectedIndex == 0)
             {
-                if (File.Exists(PNG))
+                if (File.Exists(JPG))
                 {
-                    Process.Start(PNG);
+                    Process.Start(JPG);
                 }
             }
             else
             {
                 if (ParentActionCombobox.SelectedIndex == 1)
                 {
-                    if (File.Exists(PNG))
+                    if (File.Exists(JPG))
                     {
                         // The JPG is copied as image data, not as a file drop list, so it can be
                         // pasted into image editors. Empty files are skipped because the decoder
                         // cannot load them.
-                        var fileBytes = File.ReadAllBytes(PNG);
+                        var fileBytes = File.ReadAllBytes(JPG);
                         if (fileBytes.Length > 0)
                         {
                             Thread staThread = new Thread(this.ImageToClipboard);
@@ -233,7 +233,7 @@ namespace ObvaTix.Revit.FishEye
 
                         if (dlg.ShowDialog() == DialogResult.OK)
                         {
-                            byte[] fileBytes = File.ReadAllBytes(PNG);
+                            byte[] fileBytes = File.ReadAllBytes(JPG);
                             File.WriteAllBytes(dlg.FileName, fileBytes);
                         }
                     }
@@ -353,13 +353,13 @@ namespace ObvaTix.Revit.FishEye
             Button buttonJpg = new Button();
             buttonJpg.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             buttonJpg.Location = new Point(buttonSvg.Size.Width + buttonSvg.Location.X + 5, buttonPdf.Top);
-            buttonJpg.Name = "buttonSvg";
+            buttonJpg.Name = "buttonJpg";
             buttonJpg.Size = new Size(29, 29);
             buttonJpg.TabIndex = 0;
             buttonJpg.UseVisualStyleBackColor = true;
             buttonJpg.Image = this.jpgButtonImage_;
             buttonJpg.Click += new System.EventHandler(this.buttonJpg_Click);
-            if (String.IsNullOrEmpty(PNG))
+            if (String.IsNullOrEmpty(JPG))
             {
                 buttonJpg.Enabled = false;
             }
