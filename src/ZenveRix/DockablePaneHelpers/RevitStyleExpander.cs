@@ -65,13 +65,11 @@ namespace ZenveRix.DockablePaneHelpers
             
             // Finish up
             Children.Add(m_Header);
-            System.GC.KeepAlive(this);
         }
 
         public void SetTitle(string content)
         {
             m_HeaderName.Content = content;
-            System.GC.KeepAlive(this);
         }
 
         private void ChangeHeaderImage(bool expanded)
@@ -84,7 +82,6 @@ namespace ZenveRix.DockablePaneHelpers
             {
                 m_HeaderImage.Source = m_ArrowDownBitmapImage;
             }
-            System.GC.KeepAlive(this);
         }
 
         private void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -110,10 +107,8 @@ namespace ZenveRix.DockablePaneHelpers
             {
                 string errorCode = "P100";
                 MessageBoxUtils.ShowMessageBox(exception.Message, errorCode);
-                String formattedErrorCode = string.Format("{0}", errorCode);
-                Logger.Instance.Print(exception.Message, formattedErrorCode);
+                Logger.Instance.Print(exception.Message, errorCode);
             }
-            System.GC.KeepAlive(this);
         }
     }
 }

@@ -85,13 +85,11 @@ namespace ZenveRix.FishEye
 
             if (uiapp.ActiveUIDocument == null)
             {
-                System.GC.KeepAlive(this);
                 return;
             }
 
             if (uiapp.ActiveUIDocument.Document == null)
             {
-                System.GC.KeepAlive(this);
                 return;
             }
 
@@ -353,12 +351,8 @@ namespace ZenveRix.FishEye
             var transaction = new Transaction(document, StringConstants.APPLICATION_NAME + " - " + StringConstants.TRANSACTION_SHOTPOINT_CREATION);
             transaction.Start();
             var shotpoint = Alviria.Revit.SphericalShotsAPI.Shotpoint.Create(options);
-            if (shotpoint.Build() == true)
-            {
-                Console.Write("");
-            }
+            shotpoint.Build();
             transaction.Commit();
-            System.GC.KeepAlive(this);
         }
 
         unsafe private void SetShotpoint(UIApplication uiapp, bool single)
@@ -415,7 +409,6 @@ namespace ZenveRix.FishEye
                 Alviria.Revit.SphericalShotsAPI.ShotpointsManager.Instance.DeleteShotpoints(document, list);
             }
             t.Commit();
-            System.GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -476,7 +469,6 @@ namespace ZenveRix.FishEye
                     }
                     else
                     {
-                        System.GC.KeepAlive(this);
                         return;
                     }
                 }
@@ -517,7 +509,6 @@ namespace ZenveRix.FishEye
                 }
 
             }
-            System.GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -537,18 +528,18 @@ namespace ZenveRix.FishEye
                 {
                     if ((sp != null) && (sp.Element != null))
                     {
-                        if (((Element)sp.Element).CanBeHidden(uiapp.ActiveUIDocument.Document.ActiveView))
+                        if (sp.Element.CanBeHidden(uiapp.ActiveUIDocument.Document.ActiveView))
                         {
                             if (isVisible)
                             {
-                                if (((Element)sp.Element).IsHidden(uiapp.ActiveUIDocument.Document.ActiveView))
+                                if (sp.Element.IsHidden(uiapp.ActiveUIDocument.Document.ActiveView))
                                 {
                                     list.Add(sp.Id);
                                 }
                             }
                             else
                             {
-                                if (((Element)sp.Element).IsHidden(uiapp.ActiveUIDocument.Document.ActiveView) == false)
+                                if (sp.Element.IsHidden(uiapp.ActiveUIDocument.Document.ActiveView) == false)
                                 {
                                     list.Add(sp.Id);
                                 }
@@ -583,7 +574,6 @@ namespace ZenveRix.FishEye
                     transaction.Commit();
                 }
             }
-            System.GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -621,7 +611,6 @@ namespace ZenveRix.FishEye
                 var thread = new System.Threading.Thread(MakeShots);
                 thread.Start(new object[] { sps, shotCreator });
             }
-            System.GC.KeepAlive(this);
         }
 
         /// <summary>

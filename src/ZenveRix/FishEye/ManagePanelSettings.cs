@@ -96,7 +96,6 @@ namespace ZenveRix.FishEye
             // Reads the folder once at construction; later changes in the panel are not reflected
             // here.
             this.outputFolder = pane.GetOutputFolder();
-            GC.KeepAlive(this);
         }
     }
 }

@@ -37,9 +37,7 @@ namespace ZenveRix.FishEye
         /// </summary>
         public RequestId Take()
         {
-            int x = Interlocked.Exchange(ref m_Request, 0);
-            System.GC.KeepAlive(this);
-            return (RequestId)x;
+            return (RequestId)Interlocked.Exchange(ref m_Request, (int)RequestId.None);
         }
 
         /// <summary>
@@ -52,7 +50,7 @@ namespace ZenveRix.FishEye
 
         public Request()
         {
-            m_Request = 0;
+            m_Request = (int)RequestId.None;
         }
     }
 }

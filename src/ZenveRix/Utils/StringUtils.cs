@@ -10,14 +10,12 @@ namespace ZenveRix.Utils
 		/// </summary>
 		public static unsafe string ToCliString(std.NarrowStdString* inputString)
 		{
-			string retVal = new string(Module1.GetNarrowStringData((std.NarrowStringBuffer*)inputString));
-			return retVal;
+			return new string(Module1.GetNarrowStringData((std.NarrowStringBuffer*)inputString));
 		}
 
 		public static unsafe string ToCliString(std.WideStdString* inputString)
 		{
-			string retVal = new string(Module1.GetWideStringData((std.WideStringBuffer*)inputString));
-			return retVal;
+			return new string(Module1.GetWideStringData((std.WideStringBuffer*)inputString));
 		}
 
 		/// <summary>

@@ -28,8 +28,6 @@ namespace msclr.interop
 					_as_disposable.Dispose();
 				}
 			}
-			// Keeps this context reachable until every entry has been disposed.
-			GC.KeepAlive(this);
 		}
 
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
@@ -46,8 +44,6 @@ namespace msclr.interop
 			Dispose(true);
 			// Cleanup already ran, so no finalizer pass is needed.
 			GC.SuppressFinalize(this);
-
-			GC.KeepAlive(this);
 		}
 	}
 }

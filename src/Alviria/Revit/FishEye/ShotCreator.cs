@@ -52,7 +52,7 @@ namespace Alviria.Revit.FishEye
             ViewTitle = string.Empty;
 
             OutputFolder = string.Empty;
-            OutputFilename = string.Empty; ;
+            OutputFilename = string.Empty;
         }
 
         public void setMainShot(void* mainShot)

@@ -90,7 +90,6 @@ namespace ObvaTix.Revit.FishEye
             // it.
             externalEventHandler_.Request.Make(request);
             externalEvent_.Raise();
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -100,12 +99,10 @@ namespace ObvaTix.Revit.FishEye
         public virtual void SetupDockablePane(DockablePaneProviderData data)
         {
             data.VisibleByDefault = false;
-            data.FrameworkElement = this as FrameworkElement;
+            data.FrameworkElement = this;
             data.InitialState = new DockablePaneState();
             data.InitialState.DockPosition = DockPosition.Right;
             data.InitialState.TabBehind = DockablePanes.BuiltInDockablePanes.ProjectBrowser;
-
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -138,8 +135,7 @@ namespace ObvaTix.Revit.FishEye
         /// </summary>
         private void InitializeComponent()
         {
-            ScrollViewer mainScroll = new ScrollViewer();
-            this.mainScroll_ = mainScroll;
+            mainScroll_ = new ScrollViewer();
             mainPanel_ = new StackPanel();
             mainPanel_.Background = new SolidColorBrush(Colors.WhiteSmoke);
 
@@ -253,7 +249,7 @@ namespace ObvaTix.Revit.FishEye
 
             // The box is read-only, so the path can only come from the browse dialog or from
             // SetOutputFolder.
-            cameraOutputFolderTextbox_ = ManagePanelUtils.CreateTextbox(); ;
+            cameraOutputFolderTextbox_ = ManagePanelUtils.CreateTextbox();
             cameraOutputFolderTextbox_.IsReadOnly = true;
             cameraOutputFolderTextbox_.Background = System.Windows.Media.Brushes.White;
 
@@ -276,7 +272,6 @@ namespace ObvaTix.Revit.FishEye
             cameraExpander_.Children.Add(cameraPanel_);
 
             mainPanel_.Children.Add(cameraExpander_);
-            GC.KeepAlive(this);
         }
 
         private void InitializeShotpointsPanel()
@@ -357,7 +352,6 @@ namespace ObvaTix.Revit.FishEye
             shotPointsExpander_.Children.Add(shotPointsPanel_);
 
             mainPanel_.Children.Add(shotPointsExpander_);
-            GC.KeepAlive(this);
         }
 
 
@@ -469,7 +463,6 @@ namespace ObvaTix.Revit.FishEye
             shotPanel_.Children.Add(shotButtonsGrid_);
             shotExpander_.Children.Add(shotPanel_);
             mainPanel_.Children.Add(shotExpander_);
-            GC.KeepAlive(this);
         }
 
         private void InitializeContextPanel()
@@ -485,7 +478,7 @@ namespace ObvaTix.Revit.FishEye
             contextGrid_.ColumnDefinitions.Add(new ColumnDefinition());
             contextGrid_.ColumnDefinitions.Add(new ColumnDefinition());
 
-            contextImageFileTextbox_ = ManagePanelUtils.CreateTextbox(); ;
+            contextImageFileTextbox_ = ManagePanelUtils.CreateTextbox();
             contextImageFileTextbox_.IsReadOnly = true;
             contextImageFileTextbox_.Background = System.Windows.Media.Brushes.White;
 
@@ -535,7 +528,6 @@ namespace ObvaTix.Revit.FishEye
             contextExpander_.Children.Add(contextPanel_);
 
             mainPanel_.Children.Add(contextExpander_);
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -545,19 +537,16 @@ namespace ObvaTix.Revit.FishEye
         public void SetProgressBarValue(double val)
         {
             m_ShotPointsProgressBar.Value = val;
-            GC.KeepAlive(this);
         }
 
         public void SetStatusLabel(string val)
         {
             progressStatusLabel_.Content = val;
-            GC.KeepAlive(this);
         }
 
         public void SetOutputFolder(string val)
         {
             cameraOutputFolderTextbox_.Text = val;
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -570,7 +559,6 @@ namespace ObvaTix.Revit.FishEye
             allShotsButton_.IsEnabled = !isBlocked;
             newShotsButton_.IsEnabled = !isBlocked;
             viewShotsButton_.IsEnabled = !isBlocked;
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -580,7 +568,6 @@ namespace ObvaTix.Revit.FishEye
         public void SetProgressBarValueFromOutside(double value)
         {
             this.m_ShotPointsProgressBar.Dispatcher.Invoke(new Action<double>(SetProgressBarValue), value);
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -589,7 +576,6 @@ namespace ObvaTix.Revit.FishEye
         public void SetStatusLabelFromOutside(string value)
         {
             this.m_ShotPointsProgressBar.Dispatcher.Invoke(new Action<string>(SetStatusLabel), value);
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -599,7 +585,6 @@ namespace ObvaTix.Revit.FishEye
         public void BlockButtonsFromOutside(bool value)
         {
             this.Dispatcher.Invoke(new Action<bool>(BlockButtons), value);
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -608,44 +593,32 @@ namespace ObvaTix.Revit.FishEye
         /// </summary>
         public bool NeedReflectX()
         {
-            bool r = cameraReflectionXCheckbox_.IsChecked.Value;
-            GC.KeepAlive(this);
-            return r;
+            return cameraReflectionXCheckbox_.IsChecked.Value;
         }
 
         public bool NeedReflectY()
         {
-            bool r = cameraReflectionYCheckbox_.IsChecked.Value;
-            GC.KeepAlive(this);
-            return r;
+            return cameraReflectionYCheckbox_.IsChecked.Value;
         }
 
         public bool NeedExportPDF()
         {
-            bool r = cameraFormatPdfCheckbox_.IsChecked.Value;
-            GC.KeepAlive(this);
-            return r;
+            return cameraFormatPdfCheckbox_.IsChecked.Value;
         }
 
         public bool NeedExportJPG()
         {
-            bool r = cameraFormatJpgCheckbox_.IsChecked.Value;
-            GC.KeepAlive(this);
-            return r;
+            return cameraFormatJpgCheckbox_.IsChecked.Value;
         }
 
         public bool NeedExportSVG()
         {
-            bool r = cameraFormatSvgCheckbox_.IsChecked.Value;
-            GC.KeepAlive(this);
-            return r;
+            return cameraFormatSvgCheckbox_.IsChecked.Value;
         }
 
         public bool NeedCreateSubstrate()
         {
-            bool r = createSubstrateCheckbox_.IsChecked.Value;
-            GC.KeepAlive(this);
-            return r;
+            return createSubstrateCheckbox_.IsChecked.Value;
         }
 
         /// <summary>
@@ -654,9 +627,7 @@ namespace ObvaTix.Revit.FishEye
         /// </summary>
         public int GetShotStyle()
         {
-            var val = shotStyle_.SelectedIndex;
-            GC.KeepAlive(this);
-            return val;
+            return shotStyle_.SelectedIndex;
         }
 
         /// <summary>
@@ -665,16 +636,12 @@ namespace ObvaTix.Revit.FishEye
         /// </summary>
         public int GetCameraDirection()
         {
-            var val = cameraViewCombobox_.SelectedIndex;
-            GC.KeepAlive(this);
-            return val;
+            return cameraViewCombobox_.SelectedIndex;
         }
 
         public string GetOutputFolder()
         {
-            var val = this.cameraOutputFolderTextbox_.Text;
-            GC.KeepAlive(this);
-            return val;
+            return this.cameraOutputFolderTextbox_.Text;
         }
 
         /// <summary>
@@ -693,12 +660,9 @@ namespace ObvaTix.Revit.FishEye
         {
             if (shotpointsVisabilityCheckbox_.IsChecked != null)
             {
-                bool r = shotpointsVisabilityCheckbox_.IsChecked.Value;
-                GC.KeepAlive(this);
-                return r;
+                return shotpointsVisabilityCheckbox_.IsChecked.Value;
             }
 
-            GC.KeepAlive(this);
             return false;
         }
 
@@ -762,7 +726,6 @@ namespace ObvaTix.Revit.FishEye
             fb.SelectedPath = cameraOutputFolderTextbox_.Text;
             if (fb.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 cameraOutputFolderTextbox_.Text = fb.SelectedPath;
-            GC.KeepAlive(this);
         }
     }
 }
