@@ -55,15 +55,15 @@ namespace ZenveRix.LocaleUtils
                         int firstWhitespacePosition = line.IndexOfAny(new char[] { ' ', '\t' });
                         if (firstWhitespacePosition < 0)
                             continue;
-                        string LOC = line.Substring(0, firstWhitespacePosition).Trim();
+                        string key = line.Substring(0, firstWhitespacePosition).Trim();
                         // The value is everything after the first space or tab, so values may
                         // contain spaces.
-                        string VALUE = line.Substring(firstWhitespacePosition).Trim();
+                        string value = line.Substring(firstWhitespacePosition).Trim();
 
                         // On a duplicate key the first occurrence wins and later ones are ignored.
-                        if (!dict_.ContainsKey(LOC))
+                        if (!dict_.ContainsKey(key))
                         {
-                            dict_.Add(LOC, VALUE);
+                            dict_.Add(key, value);
                         }
                     }
                 }

@@ -19,7 +19,6 @@ namespace ZenveRix.LocaleUtils
         /// <returns></returns>
         public static bool Init()
         {
-			LanguageDict load_dict;
 			string currentAssemblyPath = Path.GetDirectoryName(typeof(Localizer).Assembly.Location);
 			string langFolder = Path.Combine(currentAssemblyPath, "lang");
 			

@@ -53,10 +53,10 @@ namespace ZenveRix.FishEye.SunPath
             string[] lines = strToAppend.Split(new char[] { '\n' });
             for (int i = 0; i < lines.Length; ++i)
             {
-                string todayDateString = DateTime.Now.ToString("HH:mm:ss");
+                string timeString = DateTime.Now.ToString("HH:mm:ss");
                 // The code is placed after the timestamp and before the text, e.g. "[14:02:11]:
                 // E01 message".
-                outputLines.Add(string.Format("[{0}]: {2} {1}", todayDateString, lines[i], errorCode));
+                outputLines.Add(string.Format("[{0}]: {2} {1}", timeString, lines[i], errorCode));
             }
             // Opens and closes the file on every call; no locking, so concurrent calls from
             // several threads can collide.
@@ -73,8 +73,8 @@ namespace ZenveRix.FishEye.SunPath
             string[] lines = strToAppend.Split(new char[] { '\n' });
             for (int i = 0; i < lines.Length; ++i)
             {
-                string todayDateString = DateTime.Now.ToString("HH:mm:ss");
-                outputLines.Add(string.Format("[{0}]: {1}", todayDateString, lines[i]));
+                string timeString = DateTime.Now.ToString("HH:mm:ss");
+                outputLines.Add(string.Format("[{0}]: {1}", timeString, lines[i]));
             }
             File.AppendAllLines(outputPath_, outputLines);
         }
